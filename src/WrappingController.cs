@@ -133,7 +133,7 @@ namespace Coconut
             // 作れたタイミングで情報を保存^^
             try
             {
-                System.IO.Directory.CreateDirectory( Constant.TARGET_WIN_INFO_SAVEDIR );
+                System.IO.Directory.CreateDirectory( target_win_info_dirpath );
                 // The file name is the handle value plus ".tmp", e.g. handle 1234 gives
                 // "1234.tmp"; the directory is joined with no separator, so it must end with one.
                 target_win_info_path_ = target_win_info_dirpath + info_.target_win.hwnd +
