@@ -52,8 +52,8 @@ namespace Coconut
         }
 
         /// <summary>
-        /// The cast assumes NotifyIcon always raises Click with MouseEventArgs; only the left
-        /// button starts selection, the right one leaves the context menu to open.
+        /// Wired to MouseClick, which always carries MouseEventArgs; only the left button starts
+        /// selection, the right one leaves the context menu to open.
         /// </summary>
         private void notifyIcon1_Click(object sender, EventArgs e)
         {
@@ -75,6 +75,9 @@ namespace Coconut
         {
             if (disposing && (components != null))
             {
+                // A still visible icon would be taken off the tray again by its finalizer at
+                // shutdown, after the tray connection is gone.
+                notifyIcon1.Visible = false;
                 components.Dispose();
             }
             base.Dispose(disposing);
@@ -98,7 +101,7 @@ namespace Coconut
             this.notifyIcon1.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon1.Icon")));
             this.notifyIcon1.Text = Properties.Resources.AppName;
             this.notifyIcon1.Visible = true;
-            this.notifyIcon1.Click += new System.EventHandler(this.notifyIcon1_Click);
+            this.notifyIcon1.MouseClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_Click);
             // 
             // contextMenuStrip1
             // 
