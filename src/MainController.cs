@@ -98,7 +98,11 @@ namespace Coconut
         }
         public Result VisitWebPage()
         {
-            Process.Start(Properties.Resources.WebPageURL);
+            // Mono does not hand a URL to the desktop's opener by itself, so it is named there.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", Properties.Resources.WebPageURL);
+            else
+                Process.Start(Properties.Resources.WebPageURL);
             return Result.OK;
         }
         /// <summary>
