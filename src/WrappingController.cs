@@ -223,9 +223,10 @@ namespace Coconut
         // 座標移動検知時にコール
         public void OnLocationChanged( Vector2i delta_pos )
         {
-            // latest_transfer holds the most recent move so that OnSizeChanged can fold it into
-            // the crop edges; accumulated_transfer adds up every move.
-            info_.setting.latest_transfer = delta_pos.Clone();
+            // latest_transfer holds a move that comes with a resize, as from the left or top edge,
+            // so that OnSizeChanged can fold it into the crop edges; a plain drag leaves none there.
+            // accumulated_transfer adds up every move.
+            info_.setting.latest_transfer = wrapping_form_.Size != wrapping_size_ ? delta_pos.Clone() : new Vector2i( 0, 0 );
             info_.setting.accumulated_transfer =
                 info_.setting.accumulated_transfer + delta_pos;
 
@@ -247,6 +248,7 @@ namespace Coconut
             info_.setting.cropping_bottomright_on_target += delta_size + info_.setting.latest_transfer;
             info_.setting.accumulated_transfer -= info_.setting.latest_transfer;
             info_.setting.latest_transfer = new Vector2i( 0, 0 );
+            wrapping_size_ = wrapping_form_.Size;
 
             // 最近版ではバックスクリーンのクライアントサイズと同等
             var client_size = info_.setting.GetCroppingSize();
@@ -319,6 +321,8 @@ namespace Coconut
         private WrappingForm wrapping_form_ = null;
         private AlmostTransparentForm masking_form_ = null;
         private AlmostTransparentForm internal_fullscreen_form_ = null;
+        // 最後のOnSizeChanged時点のラッピングフォームのサイズ
+        private System.Drawing.Size wrapping_size_;
 
         // ラッピング状態のウィンドウ情報の一時保管場所
         private string target_win_info_path_ = "";

@@ -113,13 +113,20 @@ namespace Coconut.Tests
             var masking_at = masking_form.Location;
 
             // Moved on the X server, as a window manager would when the user drags the frame.
-            User32.SetWindowPos(User32.GetAncestor(wrapping_form.Handle, User32.GA_ROOT), IntPtr.Zero,
-                                wrapping_form.Left + 30, wrapping_form.Top + 20, 0, 0, User32.SWP_NOSIZE);
+            var frame = User32.GetAncestor(wrapping_form.Handle, User32.GA_ROOT);
+            User32.SetWindowPos(frame, IntPtr.Zero, wrapping_form.Left + 30, wrapping_form.Top + 20, 0, 0, User32.SWP_NOSIZE);
             Pump();
 
             var info = (WrappingInfo)Field(controller, "info_");
+            var topleft = info.setting.cropping_topleft_on_target;
             Assert.Equal(new Vector2i(30, 20), info.setting.accumulated_transfer);
             Assert.Equal(new System.Drawing.Point(masking_at.X + 30, masking_at.Y + 20), masking_form.Location);
+
+            // Then resized from its right and bottom edges: the cut-out keeps its top-left.
+            User32.SetWindowPos(frame, IntPtr.Zero, 0, 0, wrapping_form.Width + 40, wrapping_form.Height + 30, User32.SWP_NOMOVE);
+            Pump();
+            Assert.Equal(topleft, info.setting.cropping_topleft_on_target);
+            Assert.Equal(new Vector2i(30, 20), info.setting.accumulated_transfer);
             controller.Destroy();
         }
 
