@@ -158,6 +158,10 @@ namespace Coconut
             if( !isValid() )
             { return Result.ALREADY_DONE; }
 
+            // Create で始めたタイマーを止める
+            timer_.Stop();
+            timer_.Tick -= Tick_;
+
             // ラッピングフォームを不可視化
             wrapping_form_.TopMost = false;
             wrapping_form_.Hide();
@@ -281,8 +285,8 @@ namespace Coconut
         // 処理が一段落するごとにコールされるらしい
         void Tick_( object sender, EventArgs e )
         {
-            // The timer can fire after Destroy has cleared the forms, so this guard keeps a tick
-            // from touching a null form.
+            // Destroy stops the timer before it clears the forms; this guard keeps any tick that
+            // still comes from touching a null form.
             if( wrapping_form_ == null )
             { return; }
 
