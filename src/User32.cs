@@ -116,7 +116,7 @@ namespace Coconut
 
         // ユーティリティの中でもAPIに関するユーティリティ...
         public static Rectangle ConvertRECT2Rectangle(RECT rect)
-        { return new Rectangle(rect.left, rect.top, rect.right, rect.bottom); }
+        { return new Rectangle(rect.left, rect.top, rect.right - rect.left, rect.bottom - rect.top); }
         /// <summary>
         /// Width and height come from the edges, e.g. left 100, right 400 gives width 300; a window
         /// that has been moved off-screen can give a negative left while the width stays positive.

@@ -29,6 +29,14 @@ namespace Coconut.Tests
         }
 
         [Fact]
+        public void RectangleFromRECTTakesItsSizeFromTheEdges()
+        {
+            var rect = new User32.RECT { left = 100, top = 50, right = 400, bottom = 250 };
+
+            Assert.Equal(new System.Drawing.Rectangle(100, 50, 300, 200), User32.ConvertRECT2Rectangle(rect));
+        }
+
+        [Fact]
         public void IsInRangeExcludesBothBounds()
         {
             Assert.True(Util.IsInRange(5, 0, 10));
