@@ -6,10 +6,8 @@ namespace Coconut
         // マウスカーソルの位置を取得する
         public static Vector2i GetCursorPosition()
         {
-            // X comes from the snapshot, while Y is read again, so a cursor that moves in between
-            // can give a point that mixes two positions.
             var m_position = System.Windows.Forms.Cursor.Position;
-            return new Vector2i( m_position.X , System.Windows.Forms.Cursor.Position.Y );
+            return new Vector2i( m_position.X , m_position.Y );
         }
 
         // 与えられた座標にあるウィンドウのHandleを取得する
