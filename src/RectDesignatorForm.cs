@@ -14,10 +14,10 @@ namespace Coconut
         private OnKeyEvent on_key_event_;
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Timer timer1;
-        private nint hwnd_ = System.IntPtr.Zero;
+        private System.IntPtr hwnd_ = System.IntPtr.Zero;
         private Vector2i cropping_point_ = new Vector2i();
 
-        public RectDesignatorForm(nint hwnd, Vector2i cropping_point, OnMouseEvent on_mouse_event, OnKeyEvent on_key_event)
+        public RectDesignatorForm(System.IntPtr hwnd, Vector2i cropping_point, OnMouseEvent on_mouse_event, OnKeyEvent on_key_event)
         {
             InitializeComponent();
 

@@ -17,8 +17,8 @@ namespace Coconut
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Timer timer1;
 
-        private nint curr_hwnd_ = System.IntPtr.Zero;
-        private nint prev_hwnd_ = System.IntPtr.Zero;
+        private System.IntPtr curr_hwnd_ = System.IntPtr.Zero;
+        private System.IntPtr prev_hwnd_ = System.IntPtr.Zero;
 
         public RectVisualizerForm(OnMouseEvent on_mouse_event, OnKeyEvent on_key_event)
         {
@@ -41,7 +41,7 @@ namespace Coconut
         /// <summary>
         /// Only stores the handle; the next timer tick moves the overlay.
         /// </summary>
-        public void UpdateTargetWindowHandle(nint hwnd)
+        public void UpdateTargetWindowHandle(System.IntPtr hwnd)
         {
             this.prev_hwnd_ = this.curr_hwnd_;
             this.curr_hwnd_ = hwnd;
@@ -67,7 +67,7 @@ namespace Coconut
                 this.Hide();
             }
         }
-        public nint GetTargetWindowHandle()
+        public System.IntPtr GetTargetWindowHandle()
         {
             return curr_hwnd_;
         }

@@ -11,10 +11,10 @@ namespace Coconut
         public delegate void OnSelected(Vector2i point);
         private OnSelected on_selected_;  // event delegate
         private RectDesignatorForm rect_dsg_form_ = null;
-        private nint hwnd_ = System.IntPtr.Zero;
+        private System.IntPtr hwnd_ = System.IntPtr.Zero;
         private Vector2i point_topleft_ = new Vector2i();
 
-        public TargetRectSelector(OnSelected on_selected, nint hwnd, Vector2i point)
+        public TargetRectSelector(OnSelected on_selected, System.IntPtr hwnd, Vector2i point)
         {
             this.on_selected_ = on_selected;
             this.hwnd_ = hwnd;

@@ -9,7 +9,7 @@ namespace Coconut
     internal class TargetSelector
     {
         // Selection results
-        private nint hwnd_ = System.IntPtr.Zero;
+        private System.IntPtr hwnd_ = System.IntPtr.Zero;
         private Vector2i first_cropping_point_ = new Vector2i();
 
         public delegate MainController.Result OnSelected(WrappingInfo info);
@@ -26,7 +26,7 @@ namespace Coconut
             this.win_selector_ = new TargetWinSelector(new TargetWinSelector.OnSelected(this.OnWindowChosen));
             this.win_selector_.Run();
         }
-        public void OnWindowChosen(nint hwnd, Vector2i first_cropping_point)
+        public void OnWindowChosen(System.IntPtr hwnd, Vector2i first_cropping_point)
         {
             this.hwnd_ = hwnd;
             this.first_cropping_point_ = first_cropping_point;

@@ -6,8 +6,8 @@ namespace Coconut
     /// </summary>
     internal class TargetWinInfo
     {
-        public nint hwnd { get; set; }
-        public nint hwnd_parent { get; set; }
+        public System.IntPtr hwnd { get; set; }
+        public System.IntPtr hwnd_parent { get; set; }
         public User32.RECT rect { get; set; }
         public bool was_zoomed { get; set; }   // is window maximized?
 
@@ -35,7 +35,7 @@ namespace Coconut
         /// Refuses to overwrite once a handle is set; Clear must be called first to reuse the
         /// object.
         /// </summary>
-        public bool SetWindowInformation(nint _hwnd)
+        public bool SetWindowInformation(System.IntPtr _hwnd)
         {
             if (IsValid()) return false;
             this.hwnd = _hwnd;

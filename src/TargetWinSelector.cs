@@ -8,7 +8,7 @@ namespace Coconut
     /// </summary>
     internal class TargetWinSelector
     {
-        public delegate void OnSelected(nint hwnd, Vector2i point);
+        public delegate void OnSelected(System.IntPtr hwnd, Vector2i point);
         private OnSelected on_selected_;
 
         private RectVisualizerForm rect_vis_form_ = null;
@@ -99,7 +99,7 @@ namespace Coconut
         {
             User32.RECT rect;
             Vector2i cursor_pos = Util.GetCursorPosition();
-            nint hwnd = Util.GetHandleUnderCursor(cursor_pos);
+            System.IntPtr hwnd = Util.GetHandleUnderCursor(cursor_pos);
             User32.GetWindowRect(hwnd, out rect);
 
             // Converts the click from screen to target-window coordinates, e.g. cursor (300,200)
@@ -115,7 +115,7 @@ namespace Coconut
             // The filter sits under the cursor, so it is made fully transparent for the lookup and
             // then restored to stay clickable.
             mouse_filter_form_.Opacity = 0;
-            nint hwnd_curr = Util.GetHandleUnderCursor(Util.GetCursorPosition());
+            System.IntPtr hwnd_curr = Util.GetHandleUnderCursor(Util.GetCursorPosition());
             mouse_filter_form_.Opacity = 0.01;
 
             // Ignores hits on our own overlays, keeping the last real target highlighted.
