@@ -52,13 +52,11 @@ namespace Coconut
         }
 
         /// <summary>
-        /// Wired to MouseClick, which always carries MouseEventArgs; only the left button starts
-        /// selection, the right one leaves the context menu to open.
+        /// Only the left button starts selection; the right one leaves the context menu to open.
         /// </summary>
-        private void notifyIcon1_Click(object sender, EventArgs e)
+        private void notifyIcon1_MouseClick(object sender, MouseEventArgs e)
         {
-            MouseEventArgs me = (MouseEventArgs)e;
-            switch (me.Button)
+            switch (e.Button)
             {
                 case MouseButtons.Left:
                     controller_.StartSelection();
@@ -101,7 +99,7 @@ namespace Coconut
             this.notifyIcon1.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon1.Icon")));
             this.notifyIcon1.Text = Properties.Resources.AppName;
             this.notifyIcon1.Visible = true;
-            this.notifyIcon1.MouseClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_Click);
+            this.notifyIcon1.MouseClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_MouseClick);
             // 
             // contextMenuStrip1
             // 
