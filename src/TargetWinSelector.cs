@@ -87,8 +87,7 @@ namespace Coconut
         }
         public void OnKeyDownEvent(KeyEventArgs e)
         {
-            Keys key = e.KeyCode;
-            switch (key)
+            switch (e.KeyCode)
             {
                 case Keys.Escape:
                     Finish();

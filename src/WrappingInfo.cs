@@ -1,5 +1,3 @@
-using Coconut;
-
 namespace Coconut
 {
     // 適用されたラッピングにまつわる情報構造体
