@@ -12,13 +12,13 @@ namespace Coconut
         private OnSelected on_selected_;  // event delegate
         private RectDesignatorForm rect_dsg_form_ = null;
         private System.IntPtr hwnd_ = System.IntPtr.Zero;
-        private Vector2i point_topleft_ = new Vector2i();
+        private Vector2i first_cropping_point_ = new Vector2i();
 
         public TargetRectSelector(OnSelected on_selected, System.IntPtr hwnd, Vector2i point)
         {
             this.on_selected_ = on_selected;
             this.hwnd_ = hwnd;
-            this.point_topleft_ = point;
+            this.first_cropping_point_ = point;
         }
         ~TargetRectSelector()
         {
@@ -27,7 +27,7 @@ namespace Coconut
         {
             // Brings the target to front first so the overlay covers the visible window.
             User32.SetForegroundWindow(hwnd_);
-            rect_dsg_form_ = new RectDesignatorForm(hwnd_, point_topleft_, new RectDesignatorForm.OnMouseEvent(OnMouseEvent), new RectDesignatorForm.OnKeyEvent(OnKeyEvent));
+            rect_dsg_form_ = new RectDesignatorForm(hwnd_, first_cropping_point_, new RectDesignatorForm.OnMouseEvent(OnMouseEvent), new RectDesignatorForm.OnKeyEvent(OnKeyEvent));
             rect_dsg_form_.Show();
         }
         public void Finish()
