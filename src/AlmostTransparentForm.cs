@@ -3,8 +3,7 @@ using System.Windows.Forms;
 namespace Coconut
 {
     /// <summary>
-    /// Borderless white form with no taskbar entry or icon; the shown code only builds it and never
-    /// gives it behaviour of its own.
+    /// Borderless white form with no taskbar entry or icon and no behaviour of its own.
     /// </summary>
     public class AlmostTransparentForm : Form
     {
